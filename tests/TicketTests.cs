@@ -1,0 +1,33 @@
+using Xunit;
+
+namespace Brirera.Trac.Tests
+{
+    /// <summary>
+    /// The field rules of Ticket.
+    /// </summary>
+    public class TicketTests
+    {
+        /// <summary>
+        /// Estimation, SunPrio and absent fields.
+        /// </summary>
+        [Fact]
+        public void FieldsReadTheirAttributes()
+        {
+            Ticket ticket = new Ticket();
+            Assert.Null(ticket.Owner);
+            Assert.Equal(string.Empty, ticket.SunPrio);
+            Assert.Equal(0.0d, ticket.Estimation);
+
+            ticket.Attributes["estimatedhours"] = "2,5";
+            Assert.Equal(2.5d, ticket.Estimation);
+            ticket.Attributes["estimatedhours"] = "2.5";
+            Assert.Equal(2.5d, ticket.Estimation);
+            ticket.Attributes["estimatedhours"] = "soon";
+            Assert.Equal(0.0d, ticket.Estimation);
+
+            ticket.Owner = "anna";
+            ticket.Owner = "bert";
+            Assert.Equal("bert", ticket.Attributes["owner"]);
+        }
+    }
+}
