@@ -222,9 +222,8 @@ namespace Brirera.Trac
 
             set 
             { 
-                // This formats with the current culture, so 2.5 may be stored as "2,5". The getter
-                // reads either form back.
-                SetAttribute("estimatedhours", value.ToString()); 
+                // This formats with the invariant culture, so 2.5 is stored as "2.5" on any machine.
+                SetAttribute("estimatedhours", value.ToString(CultureInfo.InvariantCulture)); 
             }
         }
 

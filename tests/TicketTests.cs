@@ -1,3 +1,4 @@
+using System.Globalization;
 using Xunit;
 
 namespace Brirera.Trac.Tests
@@ -8,7 +9,7 @@ namespace Brirera.Trac.Tests
     public class TicketTests
     {
         /// <summary>
-        /// Estimation, SunPrio and absent fields.
+        /// Estimation in any culture, SunPrio and absent fields.
         /// </summary>
         [Fact]
         public void FieldsReadTheirAttributes()
@@ -24,6 +25,20 @@ namespace Brirera.Trac.Tests
             Assert.Equal(2.5d, ticket.Estimation);
             ticket.Attributes["estimatedhours"] = "soon";
             Assert.Equal(0.0d, ticket.Estimation);
+
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            try
+            {
+                CultureInfo.CurrentCulture = comma;
+                ticket.Estimation = 2.5d;
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal("2.5", ticket.Attributes["estimatedhours"]);
 
             ticket.Owner = "anna";
             ticket.Owner = "bert";
