@@ -143,7 +143,7 @@ namespace Brirera.Trac
             {
                 // system.multicall wraps each successful result in a one-element array. A fault
                 // comes back as a struct instead, so this cast throws and no tickets are returned.
-                object[] content = ((object[])raw[0]);
+                object[] content = (object[])raw[0];
                 result.Add(
                     new Ticket()
                     {
@@ -177,10 +177,9 @@ namespace Brirera.Trac
         /// <returns>The tickets.</returns>
         public Tickets GetTicketsByQuery(string queryString)
         {
-            int[] ints = Proxy.queryTickets(queryString);
             // The query yields only ids, so the tickets themselves are then fetched in one batched
             // call.
-            return GetTicketsById(ints);
+            return GetTicketsById(Proxy.queryTickets(queryString));
         }
 
         /// <summary>
@@ -190,8 +189,7 @@ namespace Brirera.Trac
         /// <returns>The tickets.</returns>
         public Tickets GetTicketsModifiedSince(DateTime since)
         {
-            int[] ints = Proxy.getRecentChanges(since);
-            return GetTicketsById(ints);
+            return GetTicketsById(Proxy.getRecentChanges(since));
         }
 
         /// <summary>
@@ -200,8 +198,7 @@ namespace Brirera.Trac
         /// <returns>All priorities.</returns>
         public string[] GetPriorities()
         {
-            var priorities = Proxy.getAllPriorities();
-            return priorities;
+            return Proxy.getAllPriorities();
         }
 
         /// <summary>
