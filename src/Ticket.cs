@@ -15,25 +15,25 @@ namespace Brirera.Trac
         private XmlRpcStruct _attributes;
 
         /// <summary>
-        /// Gets or sets gets or sets the Id.
+        /// Gets or sets the Id.
         /// </summary>
         /// <value>Value Id.</value>
         public int Id { get; set; }
 
         /// <summary>
-        /// Gets or sets gets or sets the Created.
+        /// Gets or sets the Created.
         /// </summary>
         /// <value>Value Created.</value>
         public DateTime Created { get; set; }
 
         /// <summary>
-        /// Gets or sets gets or sets the LastModified.
+        /// Gets or sets the LastModified.
         /// </summary>
         /// <value>Value LastModified.</value>
         public DateTime LastModified { get; set; }
 
         /// <summary>
-        /// Gets or sets gets or sets the Attributes.
+        /// Gets or sets the Attributes.
         /// </summary>
         /// <value>Value Attributes.</value>
         public XmlRpcStruct Attributes
